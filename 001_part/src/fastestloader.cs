@@ -1,0 +1,21 @@
+[System.Serializable]
+public partial class fastestloader : UnityEngine.MonoBehaviour {
+    public string MyFirstScene;
+    public fastestloader() : base() {
+        MyFirstScene = "aaa_main";
+    }
+    public virtual System.Collections.IEnumerator Start() {
+        // Waits one frame before enabling the camera and one more before loading, so a first frame
+        // can render.
+        yield return null;
+        ((UnityEngine.Behaviour)(this.gameObject.camera)).enabled = true;
+        yield return null;
+        this.StartCoroutine("aaa");
+    }
+    public virtual System.Collections.IEnumerator aaa() {
+        while (UnityEngine.Time.frameCount < 2) yield return null;
+        UnityEngine.Application.LoadLevel(MyFirstScene);
+    }
+    public virtual void Main() {
+    }
+}
