@@ -301,6 +301,7 @@ public class AchievementManager : MonoBehaviour {
 		if (_currentLevelConvertedHumans == 0 && _sceneMgr.GetLevelTime() > 180 && (PrefManager.currentLevel != SceneManager.MainMenuName))
 		{
 			_bTimerAchievement = true;
+			CheckAndAddAchievement("sitidle1");
 			Debug.Log("Achievement sat in level for 3 minutes! " + PrefManager.currentLevel);
 		}
 	}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// The Chunker zombie kind.
+/// </summary>
+public class Chunker : Zombie {
+}
