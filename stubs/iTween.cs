@@ -8,7 +8,7 @@ public class iTween : MonoBehaviour
 {
 	public enum EaseType { easeOutCubic }
 
-	bool isColor;
+	bool isColor, done;
 	float time, elapsed;
 	double from, to;
 	bool ints;		// from and to were ints, so the values sent are ints
@@ -32,7 +32,7 @@ public class iTween : MonoBehaviour
 		GUITexture gt = target.GetComponent<GUITexture>();
 		iTween running = target.GetComponent<iTween>();
 		// A flash over a running flash returns to the same colour as the first.
-		Color own = (running != null && running.isColor) ? running.colorTo : gt.color;
+		Color own = (running != null && running.isColor && !running.done) ? running.colorTo : gt.color;
 		iTween t = Get(target, true);
 		t.colorFrom = color;
 		t.colorTo = own;
@@ -44,7 +44,7 @@ public class iTween : MonoBehaviour
 	static iTween Get(GameObject target, bool isColor)
 	{
 		iTween t = target.GetComponent<iTween>();
-		if (t == null || t.isColor != isColor) t = target.AddComponent<iTween>();
+		if (t == null || t.done || t.isColor != isColor) t = target.AddComponent<iTween>();
 		t.isColor = isColor;
 		t.elapsed = 0f;
 		return t;
@@ -62,6 +62,6 @@ public class iTween : MonoBehaviour
 			double v = p >= 1f ? to : from + (to - from) * e;
 			gameObject.SendMessage(onUpdate, ints ? (object)(int)Math.Round(v) : (object)(float)v);
 		}
-		if (p >= 1f) Destroy(this);
+		if (p >= 1f) { done = true; Destroy(this); }
 	}
 }

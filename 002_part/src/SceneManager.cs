@@ -167,6 +167,17 @@ public class SceneManager : MonoBehaviour
 		PlayerPrefs.SetInt(key, PlayerPrefs.GetInt(key, 0) + amount);
 	}
 
+	// OK on DistrictInfo's popup for an unowned level pack: opens the store at its level packs.
+	void GoToLevelPurchase()
+	{
+		GameObject storeButton = GameObject.Find("Store_Btn_bgrd");
+		if (storeButton != null)
+		{
+			storeButton.SendMessage("OnClick");
+		}
+		StoreManager.getInstance().ScrollToLevelLabel(0.5f);
+	}
+
 	public void LoadSpecificLevel(string levelName, float delay)
 	{
 		StartCoroutine(LoadAfter(levelName, delay));
