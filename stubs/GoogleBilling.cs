@@ -1,6 +1,7 @@
 // Stand-in for the Google Play in-app billing plugin: billing is supported, requests are recorded, nothing is ever bought.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 public static class IABAndroid
 {
@@ -10,7 +11,8 @@ public static class IABAndroid
 	public static void init(string key)
 	{
 		publicKey = key;
-		IABAndroidManager.RaiseBillingSupported(true);
+		// The device's billing service answers later, on the helper's first frame.
+		new GameObject("IABAndroidManager").AddComponent<IABAndroidAnswer>();
 	}
 
 	// Recorded; the purchase never completes.
@@ -31,4 +33,10 @@ public static class IABAndroidManager
 
 	// Test only: reports a purchase of productId as made.
 	public static void ReportPurchaseForTest(string productId) { if (purchaseSucceededEvent != null) purchaseSucceededEvent(productId); }
+}
+
+// Answers billing as supported on its first frame, then goes.
+public class IABAndroidAnswer : MonoBehaviour
+{
+	void Start() { IABAndroidManager.RaiseBillingSupported(true); Destroy(gameObject); }
 }
