@@ -53,7 +53,7 @@ public class ProgressTests : World
 		s.storeItems = new[] { new StoreManager.StoreItem { purchaseID = "levelpack1", cost = packCost, type = StoreManager.itemTypeEnum.level } };
 		s.buttonEarnBrains = s.powerupSlotsHeader = s.levelSlotsHeader = s.currencySlotsHeader = Make("Header");
 		s.powerupSlots = s.levelSlots = s.currencySlots = new StoreItemDisplayHelper[0];
-		s.displayCoins = Add<UILabel>("Coins");
+		s.displayCoins = s.currencySlotsHeaderLabel = Add<UILabel>("Coins");
 	}
 
 	static void Popup()
@@ -207,6 +207,10 @@ public class ProgressTests : World
 		UILabel text = Menu(() => { Popup(); Store(99); g = Grid(); other = Tab(2, null, g); p = Tab(3, "levelpack1", g); }).popupDialog.textLabel;
 		p.SendMessage("OnClick");
 		Assert.Equal(Language.Get("KEY_PURCHASELEVELPACK"), text.text);
+		Animation store = Add<Animation>("Store_Btn_bgrd");
+		store.gameObject.AddComponent<AnimateOnClick>().animationName = "to_store";
+		SceneManager.getSceneManager().popupDialog.OnClickedOk();
+		Assert.Equal(new[] { "to_store" }, store.played);
 		P.purchasedItems = "levelpack1:1";
 		p.SendMessage("OnClick");
 		Assert.Equal(Language.Get("KEY_DOWNLOADINPROGRESS"), text.text);
@@ -222,6 +226,24 @@ public class ProgressTests : World
 		Assert.Equal(new[] { "district_unlock", "tab_open" }, Played(p));
 		Assert.Equal("District 3", g.header.text);
 		Directory.Delete(root, true);
+	}
+
+	[Fact]
+	public void LimitedBuildMoreLevelsTabUpsells()
+	{
+		Globals.isLimitedBuild = true;
+		try
+		{
+			DistrictInfo more = null;
+			SceneManager sm = Menu(() => { Popup(); Store(99); more = Tab(-1, null, Grid()); });
+			Assert.Equal("\n" + Language.Get("KEY_MORELEVELSFULL_DISTRICTTAB"), more.districtLabel.text);
+			more.SendMessage("SelectMoreLevelsSoonDistrict");
+			Assert.Equal(Language.Get("KEY_UPSELLFULLVERSION"), sm.popupDialog.textLabel.text);
+			sm.popupDialog.OnClickedOk();
+			Assert.Equal(new[] { StoreManager.paidUpsellVersionURL }, Host.openedURLs);
+			Assert.Empty(Host.errors);
+		}
+		finally { Globals.isLimitedBuild = false; }
 	}
 
 	[Fact]

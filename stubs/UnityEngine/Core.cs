@@ -89,20 +89,18 @@ namespace UnityEngine
             foreach (Component c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
             return null;
         }
+        /// <summary>The first on this object or an active child, searched depth first.</summary>
         public T GetComponentInChildren<T>() where T : Component
         {
-            T[] all = GetComponentsInChildren<T>();
-            return all.Length > 0 ? all[0] : null;
-        }
-        public T[] GetComponentsInChildren<T>() where T : Component
-        {
-            List<T> found = new List<T>();
-            if (activeSelf)
+            if (!activeSelf) return null;
+            T own = GetComponent<T>();
+            if (own) return own;
+            foreach (Transform child in transform.children)
             {
-                foreach (Component c in components) if (c is T && !c.destroyed) found.Add((T)c);
-                foreach (Transform child in transform.children) found.AddRange(child.gameObject.GetComponentsInChildren<T>());
+                T found = child.gameObject.GetComponentInChildren<T>();
+                if (found) return found;
             }
-            return found.ToArray();
+            return null;
         }
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type type)
@@ -129,11 +127,8 @@ namespace UnityEngine
 
         public Camera camera { get { return GetComponent<Camera>(); } }
         public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
-        public GUIText guiText { get { return GetComponent<GUIText>(); } }
         public AudioSource audio { get { return GetComponent<AudioSource>(); } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
-        public Animation animation { get { return GetComponent<Animation>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
 
         /// <summary>Finds an active object by name, or by a "parent/child" path.</summary>
         public static GameObject Find(string path)
@@ -169,7 +164,6 @@ namespace UnityEngine
         public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T GetComponentInChildren<T>() where T : Component { return gameObject.GetComponentInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>() where T : Component { return gameObject.GetComponentsInChildren<T>(); }
         public void SendMessage(string method) { gameObject.SendMessage(method); }
         public void SendMessage(string method, object value) { gameObject.SendMessage(method, value); }
         public void SendMessage(string method, object value, SendMessageOptions options) { gameObject.SendMessage(method, value, options); }
@@ -177,11 +171,8 @@ namespace UnityEngine
         public void BroadcastMessage(string method, object value) { gameObject.BroadcastMessage(method, value); }
         public Camera camera { get { return gameObject.camera; } }
         public GUITexture guiTexture { get { return gameObject.guiTexture; } }
-        public GUIText guiText { get { return gameObject.guiText; } }
         public AudioSource audio { get { return gameObject.audio; } }
         public Renderer renderer { get { return gameObject.renderer; } }
-        public Animation animation { get { return gameObject.animation; } }
-        public Collider collider { get { return gameObject.collider; } }
     }
 
     public class Behaviour : Component
@@ -194,9 +185,7 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
         public Coroutine StartCoroutine(string methodName) { return Host.StartCoroutine(this, (IEnumerator)Host.Call(this, methodName, null, false)); }
-        public void StopAllCoroutines() { Host.coroutines.RemoveAll(c => c.owner == this); }
         public void Invoke(string methodName, float time) { Host.invokes.Add(new Host.Invocation { owner = this, method = methodName, at = Time.time + time }); }
-        public void CancelInvoke() { Host.invokes.RemoveAll(i => i.owner == this); }
         public static void print(object message) { Debug.Log(message); }
     }
 
@@ -212,11 +201,6 @@ namespace UnityEngine
         {
             get { return parentTransform != null ? parentTransform.position + localPosition : localPosition; }
             set { localPosition = parentTransform != null ? value - parentTransform.position : value; }
-        }
-        public Quaternion rotation { get { return Quaternion.Euler(eulerAngles.x, eulerAngles.y, eulerAngles.z); } set { eulerAngles = value.euler; } }
-        public Vector3 forward
-        {
-            get { double a = eulerAngles.y * Math.PI / 180; return new Vector3((float)Math.Sin(a), 0, (float)Math.Cos(a)); }
         }
         /// <summary>Setting the parent keeps the world position; a child of a prefab becomes part of it.</summary>
         public Transform parent
@@ -248,11 +232,6 @@ namespace UnityEngine
         {
             Vector3 e = eulerAngles + euler;
             eulerAngles = new Vector3(Wrap(e.x), Wrap(e.y), Wrap(e.z));
-        }
-        public void LookAt(Vector3 target)
-        {
-            Vector3 d = target - position;
-            if (d.x != 0 || d.z != 0) eulerAngles = new Vector3(0, Wrap((float)(Math.Atan2(d.x, d.z) * 180 / Math.PI)), 0);
         }
         static float Wrap(float a) { a %= 360; return a < 0 ? a + 360 : a; }
     }

@@ -75,11 +75,8 @@ namespace UnityEngine
         static Dictionary<string, object> values = new Dictionary<string, object>();
         public static int GetInt(string key, int defaultValue = 0) { object v; return values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
         public static void SetInt(string key, int value) { values[key] = value; }
-        public static float GetFloat(string key, float defaultValue = 0) { object v; return values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
-        public static void SetFloat(string key, float value) { values[key] = value; }
         public static string GetString(string key, string defaultValue = "") { object v; return values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
         public static void SetString(string key, string value) { values[key] = value; }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static void DeleteAll() { values.Clear(); }
         public static void Save() { }
     }
@@ -88,7 +85,6 @@ namespace UnityEngine
     {
         public static bool isDebugBuild { get; set; }
         public static void Log(object message) { Host.Log(message, false); }
-        public static void LogWarning(object message) { Host.Log(message, false); }
         public static void LogError(object message) { Host.Log(message, true); }
     }
 
@@ -111,7 +107,7 @@ namespace UnityEngine
     public class WWW
     {
         byte[] data;
-        public string url { get; private set; }
+        string url;
         public string error { get; private set; }
         public bool isDone { get { return true; } }
         public float progress { get { return 1; } }
