@@ -7,7 +7,6 @@ public class Zombie : MonoBehaviour {
 	
 	public enum ZombieType { Creeper, Chunker, Hammer, Lunger, Lurker, Screamer }
 	
-	public ZombieType zombieType;
 	public float speed = 2f;
 	public TweakableData tweakables;
 	
