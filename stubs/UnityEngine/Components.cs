@@ -70,7 +70,6 @@ namespace UnityEngine
     public class GUIText : GUIElement
     {
         public string text = "";
-        public Color color = Color.white;
     }
 
     public class Texture : Object
@@ -166,7 +165,6 @@ namespace UnityEngine
         public Collision(Collider other) { collider = other; }
         public Collider collider { get; private set; }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 
     public struct Ray
@@ -178,7 +176,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public float distance;
         public Collider collider;
         public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
@@ -201,7 +198,6 @@ namespace UnityEngine
                 if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || !Enter(ray, c.Min, c.Max, out t) || t > best) continue;
                 best = t;
                 hit.collider = c;
-                hit.distance = t;
                 hit.point = ray.origin + ray.direction * t;
             }
             return hit.collider != null;
