@@ -205,7 +205,7 @@ public class LevelTests : World
         Assert.Equal(1, sm.availableHammers);
     }
 
-    static zombieWatcher Outcome(int zombies)
+    static zombieWatcher Outcome(int zombies, Action more = null)
     {
         zombieWatcher w = null;
         Scene("Level01", () =>
@@ -230,44 +230,82 @@ public class LevelTests : World
             menu.coinsText.AddComponent<UILabel>();
             menu.coinsText.AddComponent<UpdateCurrency>();
             menu.otherObjsToHideOnPause = new GameObject[0];
-            menu.brainIcons = new GameObject[0];
+            menu.brainIcons = Array.ConvertAll(new[] { 1, 2, 3 }, i => Add<UISprite>("BrainIcon", pause.transform).gameObject);
+            if (more != null) more();
         });
         return w;
     }
 
-    [Fact]
-    public void ZombieConvertsLastHumanAndWins()
+    static Zombie Walk(string name, float x)
     {
-        Outcome(1);
-        List<string> won = new List<string>();
-        Action<string, int, int> h = (l, humans, brains) => won.Add(l + humans + brains);
-        zombieWatcher.LevelWon += h;
-        GameObject.Find("Zombie").GetComponent<Zombie>().SetPath(new[] { new Vector3(2, 0, 0) });
-        Host.RunUntil(() => PauseMenu.getInstance().IsVisible(), 300);
-        zombieWatcher.LevelWon -= h;
-        Assert.Equal("Untagged", GameObject.Find("Human").tag);
-        Assert.Equal(new[] { "Level0110" }, won);
-        Assert.True(PauseMenu.getInstance().IsVisible());
-        Assert.Equal("1000", GameObject.Find("Pause_score_label").GetComponent<UILabel>().text);
-        Assert.True(PauseMenu.getInstance().transform.FindChild("Pause_button_next").gameObject.active);
+        Zombie z = GameObject.Find(name).GetComponent<Zombie>();
+        z.SetPath(new[] { new Vector3(x, 0, 0) });
+        return z;
     }
 
     [Fact]
-    public void LosingTheLastZombieLoses()
+    public void ZombieEatsBaitBrainThenConvertsLastHumanAndWins()
     {
-        zombieWatcher w = Outcome(2);
-        List<string> lost = new List<string>();
-        Action<string> h = lost.Add;
-        zombieWatcher.LevelLost += h;
-        w.StartCoroutine(w.trackZombieDeaths(null));
-        Host.Frames(120);
-        Assert.Empty(lost);
-        w.StartCoroutine(w.trackZombieDeaths(null));
-        Host.Frames(120);
-        zombieWatcher.LevelLost -= h;
-        Assert.Equal(new[] { "Level01" }, lost);
+        Outcome(1, () => Box("Brain", "BaitBrain", 0));
+        List<string> won = new List<string>();
+        Action<string, int, int> h = (l, humans, brains) => won.Add(l + humans + brains);
+        zombieWatcher.LevelWon += h;
+        Walk("Zombie", 2);
+        Host.RunUntil(() => PauseMenu.getInstance().IsVisible(), 300);
+        Host.Frames(70);
+        zombieWatcher.LevelWon -= h;
+        Assert.Null(GameObject.Find("Brain"));
+        Assert.Equal(new[] { "Level0111" }, won);
+        Assert.True(GameObject.Find("Human").CompareTag("Zombie") && GameObject.Find("Human").GetComponent<Zombie>());
+        PauseMenu menu = PauseMenu.getInstance();
+        string header = GameObject.Find("Pause_message_label").GetComponent<UILabel>().text;
+        Assert.Contains(header, Array.ConvertAll(new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 }, i => Language.Get("GAMEOVER_1BRAIN_" + i.ToString("00"))));
+        Assert.Contains("Pause_1brain", menu.GetComponent<Animation>().played);
+        Assert.Equal("3000", GameObject.Find("Pause_score_label").GetComponent<UILabel>().text);
+        Assert.Equal(new[] { 1, 1 }, new[] { PrefManager.getInstance().levelBrainsCollected[0], PrefManager.getInstance().playerCoins });
+        Assert.True(menu.transform.FindChild("Pause_button_next").gameObject.active);
+    }
+
+    // The converted human is a zombie: it dies on a hunter too, and the level is lost only when both have died.
+    [Fact]
+    public void ZombiesDyingOnHunterLoseOnlyWhenNoneRemain()
+    {
+        Outcome(1, () => { Box("Human2", "Human", 0).transform.position = new Vector3(0, 0.5f, 5); Box("Hunter", "Hunter", 6); });
+        List<string> events = new List<string>();
+        Action<string> lost = l => events.Add("lost " + l);
+        Action<GameObject> died = a => events.Add("killed by " + a.name);
+        zombieWatcher.LevelLost += lost;
+        zombieWatcher.ZombieDeath += died;
+        Walk("Zombie", 2);
+        Host.Frames(150);
+        Walk("Human", 6);
+        Host.Frames(150);
+        Assert.Null(GameObject.Find("Human"));
+        Assert.Equal(new[] { "killed by Hunter" }, events);
+        Walk("Zombie", 6);
+        Host.Frames(200);
+        zombieWatcher.LevelLost -= lost;
+        zombieWatcher.ZombieDeath -= died;
+        Assert.Null(GameObject.Find("Zombie"));
+        Assert.Equal(new[] { "killed by Hunter", "killed by Hunter", "lost Level01" }, events);
         Assert.True(PauseMenu.getInstance().IsVisible());
         Assert.False(PauseMenu.getInstance().transform.FindChild("Pause_button_next").gameObject.active);
+        Assert.Equal(1, PlayerPrefs.GetInt("LevelsLost"));
+    }
+
+    [Fact]
+    public void ZombieStandsStillWhilePaused()
+    {
+        Outcome(1);
+        Zombie z = Walk("Zombie", 2);
+        Host.Frames(10);
+        PauseMenu.getInstance().Show();
+        Vector3 at = z.transform.position;
+        Host.Frames(60);
+        Assert.Equal(at, z.transform.position);
+        PauseMenu.getInstance().Hide();
+        Host.Frames(10);
+        Assert.True(z.transform.position.x > at.x);
     }
 
     static zombieApocalypse Apocalypse()

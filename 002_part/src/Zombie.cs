@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// A zombie the player steers. It walks the path it is given and converts the humans it touches.
+/// A zombie the player steers. It walks the path it is given, converts the humans it touches and eats bait brains.
 /// </summary>
 public class Zombie : MonoBehaviour {
 	
@@ -21,9 +21,9 @@ public class Zombie : MonoBehaviour {
 		}
 	}
 	
-	// Moves towards the next point at its speed, keeping its own height.
+	// Moves towards the next point at its speed, keeping its own height; stands still while paused.
 	protected void Update () {
-		if (path == null)
+		if (path == null || PauseMenu.isPaused)
 			return;
 		Vector3 target = path[nextPoint];
 		target.y = transform.position.y;
@@ -55,12 +55,21 @@ public class Zombie : MonoBehaviour {
 		Touched(collision.gameObject);
 	}
 	
-	// A touched human is converted: it stops counting as a human and the watcher records it.
+	// A touched human becomes a zombie, a bait brain is eaten, a hunter kills this zombie; the watcher records deaths.
 	protected virtual void Touched (GameObject other) {
 		if (other.CompareTag("Human")) {
-			other.tag = "Untagged";
+			other.tag = "Zombie";
+			other.AddComponent<Zombie>();
 			zombieWatcher watcher = GameObject.Find("zombie_watcher").GetComponent<zombieWatcher>();
 			watcher.StartCoroutine(watcher.trackHumanDeaths(gameObject));
+		} else if (other.CompareTag("BaitBrain")) {
+			SceneManager.getSceneManager().awardedBaitBrains++;
+			SceneManager.getSceneManager().UpdateBrainIcons();
+			Destroy(other);
+		} else if (other.CompareTag("Hunter")) {
+			zombieWatcher watcher = GameObject.Find("zombie_watcher").GetComponent<zombieWatcher>();
+			watcher.StartCoroutine(watcher.trackZombieDeaths(other));
+			Destroy(gameObject);
 		}
 	}
 }
