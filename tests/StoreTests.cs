@@ -157,11 +157,13 @@ public class StoreTests : World
     {
         var s = Store(5, "", "hat_PartyHat:0");
         var d = s.zombieDressStore.slots;
+        Assert.Equal(new[] { false, true, false }, Array.ConvertAll(d, x => x.CanEnable && x.ItemSprite.active));
+        d[1].SendMessage("OnClick"); d[0].SendMessage("OnClick");
+        Assert.Equal(new[] { false, true, false }, Array.ConvertAll(d, x => x.Checkbox.active && x.Highlight.active));
         Buy(s.powerupSlots[1]);
         Assert.False(s.powerupSlots[1].gameObject.active);
-        Assert.Equal(new[] { true, true, false }, Array.ConvertAll(d, x => x.CanEnable && x.ItemSprite.active));
         d[2].SendMessage("OnClick"); Assert.False(d[2].Checkbox.active);
-        d[1].SendMessage("OnClick"); d[0].SendMessage("OnClick");
+        d[0].SendMessage("OnClick");
         Assert.Equal(new[] { true, false, false }, Array.ConvertAll(d, x => x.Checkbox.active && x.Highlight.active));
         d[0].gameObject.active = false; d[0].gameObject.active = true;
         Assert.False(d[0].Checkbox.active || d[0].Highlight.active);

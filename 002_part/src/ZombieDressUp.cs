@@ -9,10 +9,16 @@ public class ZombieDressUp : MonoBehaviour {
 	
 	void Awake () {
 		DressingSlotHelper.ItemClicked += OnItemClicked;
+		SceneManager.LevelStarted += OnLevelStarted;
 	}
 	
 	void OnDestroy () {
 		DressingSlotHelper.ItemClicked -= OnItemClicked;
+		SceneManager.LevelStarted -= OnLevelStarted;
+	}
+	
+	void OnLevelStarted (object sender, System.EventArgs args) {
+		RefreshAvailableItems();
 	}
 	
 	public void RefreshAvailableItems () {
