@@ -1,5 +1,5 @@
 // Stand-in for the iTween animation package: each tween is an iTween component on its target that
-// advances with Time.deltaTime and removes itself when done. Only ValueTo and ColorFrom are here.
+// advances with Time.deltaTime and removes itself when done. Only ValueTo, ColorFrom and Stop are here.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -11,15 +11,14 @@ public class iTween : MonoBehaviour
 	bool isColor, done;
 	float time, elapsed;
 	double from, to;
-	bool ints;		// from and to were ints, so the values sent are ints
 	string onUpdate;
 	Color colorFrom, colorTo;
 
-	// Counts from "from" to "to" over "time" seconds, sending each value to the "onUpdate" method.
+	// Counts from "from" to "to" over "time" seconds, sending each value as a float to the
+	// "onUpdate" method. It runs alongside any other tween on the target.
 	public static void ValueTo(GameObject target, Hashtable args)
 	{
-		iTween t = Get(target, false);
-		t.ints = args["from"] is int && args["to"] is int;
+		iTween t = target.AddComponent<iTween>();
 		t.from = Convert.ToDouble(args["from"]);
 		t.to = Convert.ToDouble(args["to"]);
 		t.time = Convert.ToSingle(args["time"]);
@@ -33,25 +32,25 @@ public class iTween : MonoBehaviour
 		iTween running = target.GetComponent<iTween>();
 		// A flash over a running flash returns to the same colour as the first.
 		Color own = (running != null && running.isColor && !running.done) ? running.colorTo : gt.color;
-		iTween t = Get(target, true);
+		iTween t = running;
+		if (t == null || t.done || !t.isColor) t = target.AddComponent<iTween>();
+		t.isColor = true;
+		t.elapsed = 0f;
 		t.colorFrom = color;
 		t.colorTo = own;
 		t.time = time;
 		gt.color = color;
 	}
 
-	// A new tween of the same kind replaces the running one.
-	static iTween Get(GameObject target, bool isColor)
+	// Stops every tween on the target.
+	public static void Stop(GameObject target)
 	{
-		iTween t = target.GetComponent<iTween>();
-		if (t == null || t.done || t.isColor != isColor) t = target.AddComponent<iTween>();
-		t.isColor = isColor;
-		t.elapsed = 0f;
-		return t;
+		foreach (iTween t in target.GetComponents<iTween>()) { t.done = true; Destroy(t); }
 	}
 
 	void Update()
 	{
+		if (done) return;
 		elapsed += Time.deltaTime;
 		float p = time > 0f ? Mathf.Clamp01(elapsed / time) : 1f;
 		float e = 1f - (1f - p) * (1f - p) * (1f - p);	// easeOutCubic
@@ -60,7 +59,7 @@ public class iTween : MonoBehaviour
 		else
 		{
 			double v = p >= 1f ? to : from + (to - from) * e;
-			gameObject.SendMessage(onUpdate, ints ? (object)(int)Math.Round(v) : (object)(float)v);
+			gameObject.SendMessage(onUpdate, (float)v);
 		}
 		if (p >= 1f) { done = true; Destroy(this); }
 	}

@@ -102,6 +102,23 @@ public class LevelTests : World
     }
 
     [Fact]
+    public void SecondFingerSwipesWhileFirstMovesOnAfterItsCut()
+    {
+        Zombie a = null, b = null;
+        Steer(1, 2, () => { a = Handle("A", "Zombie", -2).AddComponent<Zombie>(); b = Handle("B", "Zombie", 4).AddComponent<Zombie>(); });
+        for (int i = 0; i <= 7; i++)
+        {
+            List<Touch> t = new List<Touch> { new Touch { fingerId = 3, position = ToScreen(Math.Min(i - 2, 3), 0), phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved } };
+            if (i >= 5) t.Add(new Touch { fingerId = 4, position = ToScreen(i == 5 ? 4 : 5, 0), phase = i == 5 ? TouchPhase.Began : i == 6 ? TouchPhase.Moved : TouchPhase.Ended });
+            Host.Touches(t.ToArray());
+            Host.Frame();
+        }
+        Host.Touches();
+        Host.Frames(400);
+        Assert.Equal(new[] { new Vector3(1, 0.5f, 0), new Vector3(5, 0.5f, 0) }, new[] { a.transform.position, b.transform.position });
+    }
+
+    [Fact]
     public void SwipeFromEntranceDeploysZombie()
     {
         EntranceArea e = null;
@@ -203,6 +220,10 @@ public class LevelTests : World
         Click(Press);
         Assert.Equal(ZT.Hammer, sm.selectedZombieType);
         Assert.Equal(1, sm.availableHammers);
+        button.GetComponent<ZombieSelectionButton>().zombieType = ZT.Creeper;
+        sm.availableCreepers = 1;
+        Click(Press);
+        Assert.Equal(ZT.Creeper, sm.selectedZombieType);
     }
 
     static zombieWatcher Outcome(int zombies, Action more = null)

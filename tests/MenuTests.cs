@@ -169,6 +169,8 @@ public class MenuTests : World
         info.Hide();
         Host.Frames(5);
         Assert.True(!PauseMenu.isPaused && hud.active && !cam.active && !dialog.active && sm.GetLevelTime() > t);
+        m.ShowZombiePopup("Screamer");
+        Assert.StartsWith(Language.Get("KEY_SALLY_DESC_1") + "\n\n", info.bodyTextLabel.text);
     }
 
     [Fact]

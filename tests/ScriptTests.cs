@@ -177,7 +177,7 @@ public class ScriptTests : World
     }
 
     [Fact]
-    public void PauseButtonShowsWonMenuOnceWhenHitByName()
+    public void PauseButtonShowsPauseMenuOnceWhenHitByName()
     {
         btnBasic b = null; GUITexture cover = null;
         Scene("Level01", () =>
@@ -198,7 +198,7 @@ public class ScriptTests : World
         Click(In);
         Click(In); // ignored: the button now shows btn_textures[2]
         Assert.True(PauseMenu.getInstance().IsVisible()); Assert.Same(b.btn_textures[2], b.guiTexture.texture);
-        Assert.Equal(1, PlayerPrefs.GetInt("LevelsWon")); Assert.Empty(Host.errors);
+        Assert.True(PauseMenu.isPaused); Assert.Equal(0, PlayerPrefs.GetInt("LevelsWon")); Assert.Empty(Host.errors);
     }
 
     [Fact]

@@ -101,6 +101,7 @@ public class StoreTests : World
         Www("www.zombiegamestudio.example/zombie/potzstore.php", list);
         var s = Store(0);
         Assert.Equal(firstPowerup, s.powerupSlots[0].currentItem.purchaseID);
+        Assert.Equal(-20, s.levelSlots[0].cost.transform.localPosition.x);
         Assert.Equal(firstPowerup == "hat_crown" ? list : "", PrefManager.getInstance().storeOfferItems);
     }
 

@@ -12,6 +12,7 @@ public class AchievementManager : MonoBehaviour {
 	private bool			_bTimerAchievement;
 	
 	private int	_currentLevelConvertedHumans;
+	private int	_lastZombieConversions;		// conversions in a row by _lastZombieToConvert
 	private GameObject	_lastZombieToConvert;
 
 	#region Achievement events
@@ -163,6 +164,7 @@ public class AchievementManager : MonoBehaviour {
 
 		//if this zombie converted at least 3 humans and it's a chunker, then it's Charlie!*
 		_currentLevelConvertedHumans++;
+		_lastZombieConversions = (zombieWhoTouchedHuman == _lastZombieToConvert) ? _lastZombieConversions + 1 : 1;
 		// The first conversion since this object started only records the zombie; a later
 		// conversion by a different zombie earns zombieconvert1.
 		if (_lastZombieToConvert == null)
@@ -177,7 +179,7 @@ public class AchievementManager : MonoBehaviour {
 		//if the last zombie to convert human is the same as the last one AND is a chunker AND converts 3 humans in the same level AND hasn't been marked already
 		//since Charlie must die in order to get the achievement, he only is marked once per game
 		if (zombieWhoTouchedHuman == _lastZombieToConvert && 
-		    _currentLevelConvertedHumans >= 3 && 
+		    _lastZombieConversions >= 3 && 
 		    zombieWhoTouchedHuman.GetComponent<Chunker>() != null &&
 		    CheckAndAddAchievement("charlie1"))
 		{
@@ -223,7 +225,7 @@ public class AchievementManager : MonoBehaviour {
 		{
 			CheckAndAddAchievement("eat90");
 		}
-		else if (count >= 20)
+		if (count >= 20)
 		{
 			CheckAndAddAchievement("eat20");
 		}

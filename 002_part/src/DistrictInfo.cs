@@ -358,6 +358,11 @@ public class DistrictInfo : MonoBehaviour
 		// Reading assetBundle loads the bundle, which is what makes its scenes loadable for
 		// IsDistrictDownloaded.
 		AssetBundle levelAsset = download.assetBundle;
+		if (levelAsset == null)
+		{
+			OnDistrictDownloadError();
+			yield break;
+		}
         string downloadedName = levelAsset.name;
 		NETLOG( "Download complete for district "+District);
 		OnDistrictDownloadComplete();

@@ -40,7 +40,7 @@ public class GUITimer : MonoBehaviour {
 		
 		// The position uses y up from the bottom, so it is flipped into GUI coordinates, where y
 		// runs down from the top.
-		Rect center = new Rect(screenPos.x - 0.5f * background.width, Screen.height -  screenPos.y - 0.5f * background.width, background.width, background.height);
+		Rect center = new Rect(screenPos.x - 0.5f * background.width, Screen.height -  screenPos.y - 0.5f * background.height, background.width, background.height);
 		Matrix4x4 oldMatrix = GUI.matrix;
 		
 		GUI.DrawTexture(center, background);

@@ -70,6 +70,10 @@ public class PopupZombieInfo : MonoBehaviour
         case "Screamer":
             _zombie = zombieScreamer;
             zombieNameLabel.text = Language.Get("KEY_SALLY");
+            bodyTextLabel.text = Language.Get("KEY_SALLY_DESC_1") + "\n\n"
+                + Language.Get("KEY_SALLY_DESC_2") + "\n\n"
+                + Language.Get("KEY_SALLY_DESC_3") + "\n\n"
+                + Language.Get("KEY_SALLY_DESC_4");
             break;
         case "Hammer":
             _zombie = zombieHammer;
@@ -92,6 +96,10 @@ public class PopupZombieInfo : MonoBehaviour
         case "Lunger":
             _zombie = zombieLunger;
             zombieNameLabel.text = Language.Get("KEY_LEROY");
+            bodyTextLabel.text = Language.Get("KEY_LEROY_DESC_1") + "\n\n"
+                + Language.Get("KEY_LEROY_DESC_2") + "\n\n"
+                + Language.Get("KEY_LEROY_DESC_3") + "\n\n"
+                + Language.Get("KEY_LEROY_DESC_4");
             break;
         }
 
@@ -104,6 +112,7 @@ public class PopupZombieInfo : MonoBehaviour
     public void Hide()
     {
         pauseControl.OnZombiePopupHide();
+        CancelInvoke("ShowZombie");
         HideAllZombies();
         DialogRoot.SetActiveRecursively(false);
     }

@@ -150,6 +150,7 @@ public class StoreManager : MonoBehaviour {
 			AmazonIAPManager.purchaseSuccessfulEvent -= purchaseAmazonIAPSucceededEvent;
 			AmazonIAPManager.onSdkAvailableEvent -= SetEnableAmazonInAppPurchases;
 			AmazonIAPManager.purchaseUpdatesRequestSuccessfulEvent -= purchaseAmazonUpdatesRequestSuccessfulEvent;
+			AmazonIAPManager.itemDataRequestFinishedEvent -= initiateItemDataRequestComplete;
 		}
 	}
 
@@ -244,7 +245,7 @@ public class StoreManager : MonoBehaviour {
 		else
 		{
 			//Store the tapjoy points until the scene loads.
-			preLoadedCoins = spentArgs.numPoints;
+			preLoadedCoins += spentArgs.numPoints;
 		}
 	}
 
@@ -514,9 +515,10 @@ public class StoreManager : MonoBehaviour {
 		//Only download the code every few hours.
 		System.DateTime currentTime = System.DateTime.Now;
 		
-		int lastCheckDay = PlayerPrefs.GetInt("LastDayReadingStore", currentTime.Day);
-		int lastCheckMonth = PlayerPrefs.GetInt("LastMonthReadingStore", currentTime.Month);
-		int lastCheckYear = PlayerPrefs.GetInt("LastYearReadingStore", currentTime.Year - 1);
+		System.DateTime lastYear = currentTime.AddYears(-1);
+		int lastCheckDay = PlayerPrefs.GetInt("LastDayReadingStore", lastYear.Day);
+		int lastCheckMonth = PlayerPrefs.GetInt("LastMonthReadingStore", lastYear.Month);
+		int lastCheckYear = PlayerPrefs.GetInt("LastYearReadingStore", lastYear.Year);
 		int lastCheckHour = PlayerPrefs.GetInt("LastHourReadingStore", currentTime.Hour);
 		int lastCheckMinute = PlayerPrefs.GetInt("LastMinuteReadingStore", currentTime.Minute);
 		System.DateTime lastCheckTime = new DateTime(lastCheckYear, lastCheckMonth, lastCheckDay, lastCheckHour,lastCheckMinute, 1);
@@ -637,6 +639,7 @@ public class StoreManager : MonoBehaviour {
 		slot.description.text = newItem.description;
 		slot.icon.spriteName = newItem.displaySprite;
 		slot.costicon.spriteName = "brain_buck_icon_store";
+		bool hadCostIcon = slot.costicon.enabled;
 		slot.costicon.enabled = (newItem.type == StoreManager.itemTypeEnum.powerup);
 
         if (newItem.type == StoreManager.itemTypeEnum.level || newItem.purchaseID == StoreManager.FullVersionUpsellID)
@@ -663,10 +666,10 @@ public class StoreManager : MonoBehaviour {
 			slot.banner.enabled = true;
 		}
 		
-		if (! slot.costicon.enabled)
+		if (hadCostIcon != slot.costicon.enabled)
 		{
 			Vector3 newpos = slot.cost.transform.localPosition;
-			newpos.x -= 20;
+			newpos.x += slot.costicon.enabled ? 20 : -20;
 			slot.cost.transform.localPosition = newpos;
 		}
 

@@ -8,12 +8,12 @@ public class UpdateCurrency : MonoBehaviour {
 	Hashtable iTweenHT = new Hashtable();
 	
 	// This function will change the value immediately without counting up or down.
-	public void SetImmediate (int newVal)
+	public void SetImmediate (float newVal)
 	{
-		currVal = newVal; 
+		currVal = Mathf.RoundToInt(newVal); 
 		UILabel m_label = GetComponent <UILabel>();
 		// Invariant grouping, so 12345 shows as "12,345" in every locale.
-		if(m_label) m_label.text = newVal.ToString("N0", CultureInfo.InvariantCulture);
+		if(m_label) m_label.text = currVal.ToString("N0", CultureInfo.InvariantCulture);
 	}
 	
 	// This function will make the number count up or down to the set number.
@@ -21,6 +21,7 @@ public class UpdateCurrency : MonoBehaviour {
 	{
 		// Each step goes through SetImmediate. currVal follows the count, so a new call mid-tween
 		// starts from the value on screen.
+		iTween.Stop(gameObject);
 		iTweenHT.Clear();
 		iTweenHT.Add("from",currVal);
 		iTweenHT.Add("to",newVal);

@@ -229,9 +229,7 @@ public class ZombieCoordinator : MonoBehaviour
 						//if it's already done for this input, nvm
 						if(completed_swipes.Contains(current_touches[i].fingerId))
 						{
-							// This return ends the whole Update, so touches later in the array are
-							// skipped this frame.
-							return;
+							continue;
 						}
 						if(active_swipes[current_touches[i].fingerId] == null)
 						{
@@ -253,7 +251,7 @@ public class ZombieCoordinator : MonoBehaviour
 								executed_swipes.Add(path);
 								createZombieMove(grabbed_zombies[current_touches[i].fingerId], path);
 								completed_swipes.Add(current_touches[i].fingerId);
-								return;
+								continue;
 							}
 
 							Zombie z = grabbed_zombies[current_touches[i].fingerId].GetComponent<Zombie>();
@@ -276,7 +274,7 @@ public class ZombieCoordinator : MonoBehaviour
 									executed_swipes.Add(path);
 									createZombieMove(grabbed_zombies[current_touches[i].fingerId], path);
 									completed_swipes.Add(current_touches[i].fingerId);
-									return;
+									continue;
 								}
 							}
 
@@ -309,7 +307,7 @@ public class ZombieCoordinator : MonoBehaviour
 						if (completed_swipes.Contains (current_touches [i].fingerId)) 
 						{
 							completed_swipes.Remove (current_touches [i].fingerId);
-							return;
+							continue;
 						}
 
 						if (active_swipes [current_touches [i].fingerId] == null) 

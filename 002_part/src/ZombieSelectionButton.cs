@@ -140,6 +140,9 @@ public class ZombieSelectionButton : MonoBehaviour {
 				case Zombie.ZombieType.Screamer:
 					canDeploy = sceneManager.availableScreamers > 0;
 					break;
+				case Zombie.ZombieType.Creeper:
+					canDeploy = sceneManager.availableCreepers > 0;
+					break;
 			}
     if (canDeploy) {
 					sceneManager.setZombieType (zombieType);

@@ -93,7 +93,7 @@ public class btnBasic : MonoBehaviour {
 
 						    GameObject pauseMenu = GameObject.Find("Pause");
 						
-						    pauseMenu.GetComponent<PauseMenu>().ShowWonGame();
+						    pauseMenu.GetComponent<PauseMenu>().Show();
 
 						    guiTexture.texture = btn_textures[2];
 						}

@@ -127,6 +127,7 @@ namespace UnityEngine
         public static float InverseLerp(float a, float b, float v) { return a == b ? 0 : Clamp01((v - a) / (b - a)); }
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
         public static float Clamp01(float v) { return Clamp(v, 0, 1); }
+        public static int RoundToInt(float v) { return (int)Math.Round(v); }
     }
 
     public static class Random
