@@ -32,14 +32,21 @@ public class iTween : MonoBehaviour
 		iTween running = target.GetComponent<iTween>();
 		// A flash over a running flash returns to the same colour as the first.
 		Color own = (running != null && running.isColor && !running.done) ? running.colorTo : gt.color;
-		iTween t = running;
-		if (t == null || t.done || !t.isColor) t = target.AddComponent<iTween>();
-		t.isColor = true;
-		t.elapsed = 0f;
+		iTween t = Get(target, true);
 		t.colorFrom = color;
 		t.colorTo = own;
 		t.time = time;
 		gt.color = color;
+	}
+
+	// A new colour tween replaces the running one.
+	static iTween Get(GameObject target, bool isColor)
+	{
+		iTween t = target.GetComponent<iTween>();
+		if (t == null || t.done || t.isColor != isColor) t = target.AddComponent<iTween>();
+		t.isColor = isColor;
+		t.elapsed = 0f;
+		return t;
 	}
 
 	// Stops every tween on the target.
