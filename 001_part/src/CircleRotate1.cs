@@ -6,6 +6,4 @@ public partial class CircleRotate1 : UnityEngine.MonoBehaviour {
     public virtual void Update() {
         this.transform.Rotate(UnityEngine.Vector3.up * UnityEngine.Time.deltaTime * 15);
     }
-    public virtual void Main() {
-    }
 }

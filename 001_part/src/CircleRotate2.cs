@@ -7,6 +7,4 @@ public partial class CircleRotate2 : UnityEngine.MonoBehaviour {
     public virtual void Update() {
         this.transform.Rotate(UnityEngine.Vector3.down * UnityEngine.Time.deltaTime * -2);
     }
-    public virtual void Main() {
-    }
 }

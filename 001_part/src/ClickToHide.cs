@@ -5,6 +5,4 @@ public partial class ClickToHide : UnityEngine.MonoBehaviour {
         // until re-enabled.
         if (UnityEngine.Input.GetMouseButtonUp(0)) this.gameObject.active = false;
     }
-    public virtual void Main() {
-    }
 }

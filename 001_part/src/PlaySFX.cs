@@ -2,7 +2,7 @@
 public partial class PlaySFX : UnityEngine.MonoBehaviour {
     public float audioVolume;
     public UnityEngine.AudioClip collisionSoundEffect;
-    public PlaySFX() : base() {
+    public PlaySFX() {
         audioVolume = 1;
     }
     /// <summary>
@@ -14,7 +14,5 @@ public partial class PlaySFX : UnityEngine.MonoBehaviour {
         this.audio.volume = audioVolume;
         this.audio.clip = collisionSoundEffect;
         this.audio.Play();
-    }
-    public virtual void Main() {
     }
 }

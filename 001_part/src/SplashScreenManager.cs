@@ -11,7 +11,7 @@ public partial class SplashScreenManager : UnityEngine.MonoBehaviour {
     public string nextLevel;
     public int fullPageAdFrequency;
     public int BannerLoadingCount;
-    public SplashScreenManager() : base() {
+    public SplashScreenManager() {
         fadeRate = 0.02f;
         // Counted in frames, so the hold time depends on frame rate: 600 frames is ten seconds at
         // 60 fps.
@@ -112,7 +112,5 @@ public partial class SplashScreenManager : UnityEngine.MonoBehaviour {
                 fadeOut = true;
             }
         }
-    }
-    public virtual void Main() {
     }
 }

@@ -1,7 +1,7 @@
 [System.Serializable]
 public partial class fastestloader : UnityEngine.MonoBehaviour {
     public string MyFirstScene;
-    public fastestloader() : base() {
+    public fastestloader() {
         MyFirstScene = "aaa_main";
     }
     public virtual System.Collections.IEnumerator Start() {
@@ -15,7 +15,5 @@ public partial class fastestloader : UnityEngine.MonoBehaviour {
     public virtual System.Collections.IEnumerator aaa() {
         while (UnityEngine.Time.frameCount < 2) yield return null;
         UnityEngine.Application.LoadLevel(MyFirstScene);
-    }
-    public virtual void Main() {
     }
 }

@@ -21,6 +21,4 @@ public partial class js_AnimatedTexture : UnityEngine.MonoBehaviour {
         this.renderer.material.SetTextureOffset("_MainTex", offset);
         this.renderer.material.SetTextureScale("_MainTex", size);
     }
-    public virtual void Main() {
-    }
 }

@@ -35,6 +35,4 @@ public partial class js_levelSelect : UnityEngine.MonoBehaviour {
             }
         }
     }
-    public virtual void Main() {
-    }
 }

@@ -6,8 +6,6 @@ public partial class js_tipWindow : UnityEngine.MonoBehaviour {
     public UnityEngine.GUIText tipText;
     public UnityEngine.GUIText tipTitleText;
     public UnityEngine.GUITexture tipImageTexture;
-    public js_tipWindow() : base() {
-    }
     public virtual void Awake() {
         this.tipText.text = this.tip;
         this.tipTitleText.text = this.tipTitle;
@@ -29,7 +27,5 @@ public partial class js_tipWindow : UnityEngine.MonoBehaviour {
                 if (hitname == "gui_closeTip") UnityEngine.Object.Destroy(this.gameObject);
             }
         }
-    }
-    public virtual void Main() {
     }
 }
