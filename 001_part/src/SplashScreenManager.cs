@@ -25,13 +25,11 @@ public partial class SplashScreenManager : UnityEngine.MonoBehaviour {
     /// </summary>
     public virtual void Awake() {
         if (introLogos.Length > 0) this.guiTexture.texture = introLogos[0];
-        UnityEngine.GameObject go;
-        float alpha = 0;
         UnityEngine.Color c = this.guiTexture.color;
-        c.a = alpha;
+        c.a = 0;
         this.guiTexture.color = c;
         this.fadeIn = true;
-        go = UnityEngine.GameObject.Find("TapjoyHelpers");
+        UnityEngine.GameObject go = UnityEngine.GameObject.Find("TapjoyHelpers");
         if (((TapjoyHelpers)go.GetComponent(typeof(TapjoyHelpers))).InitTapjoy()) {
             // The counter ticks on every launch, even the first, so the full-page ad is skipped on
             // the very first session but still consumes a slot.
@@ -40,10 +38,10 @@ public partial class SplashScreenManager : UnityEngine.MonoBehaviour {
                 ((TapjoyHelpers)go.GetComponent(typeof(TapjoyHelpers))).LoadFullPageAd();
                 // Waits 30 frames rather than 10 before the level loads, giving the full-page ad
                 // time to load.
-                BannerLoadingCount = (30);
+                BannerLoadingCount = 30;
             } else UnityEngine.MonoBehaviour.print("Tapjoy banner already displayed today");
             ((TapjoyHelpers)go.GetComponent(typeof(TapjoyHelpers))).LoadBannerAds(0, 0, false);
-            UnityEngine.PlayerPrefs.SetInt("TotalPlaySessions", (UnityEngine.PlayerPrefs.GetInt("TotalPlaySessions", 0) + 1));
+            UnityEngine.PlayerPrefs.SetInt("TotalPlaySessions", UnityEngine.PlayerPrefs.GetInt("TotalPlaySessions", 0) + 1);
             UnityEngine.PlayerPrefs.Save();
         }
     }
@@ -54,42 +52,37 @@ public partial class SplashScreenManager : UnityEngine.MonoBehaviour {
     public virtual bool CheckAndSetBannerAd() {
         int instance_count = UnityEngine.PlayerPrefs.GetInt("TapjoyFullAdInstanceCount");
         if (instance_count >= this.fullPageAdFrequency) instance_count = 0;
-        UnityEngine.PlayerPrefs.SetInt("TapjoyFullAdInstanceCount", (instance_count + 1));
+        UnityEngine.PlayerPrefs.SetInt("TapjoyFullAdInstanceCount", instance_count + 1);
         return instance_count == 0;
     }
     public virtual void Update() {
         // The level load starts once this countdown ends, regardless of how far the logo fade has
         // got.
-        if (this.BannerLoadingCount > 0) this.BannerLoadingCount--; else if (!UnityEngine.Application.isLoadingLevel) UnityEngine.Application.LoadLevelAsync((nextLevel as string));
-        float alpha;
+        if (this.BannerLoadingCount > 0) this.BannerLoadingCount--; else if (!UnityEngine.Application.isLoadingLevel) UnityEngine.Application.LoadLevelAsync(nextLevel);
         UnityEngine.Color c;
         // Logos fade in only to half opacity, not fully opaque; 0.02 per frame reaches 0.5 in 25
         // frames.
         if (!(this.guiTexture.color.a >= 0.5f) && fadeIn) {
-            alpha = (this.guiTexture.color.a + fadeRate);
             c = this.guiTexture.color;
-            c.a = alpha;
+            c.a += fadeRate;
             this.guiTexture.color = c;
             // The overshoot is clamped back to exactly 0.5 so the hold and fade-out begin from a
             // known value.
             if (!(this.guiTexture.color.a < 0.5f)) {
                 fadeIn = false;
-                alpha = (0.5f);
                 c = this.guiTexture.color;
-                c.a = alpha;
+                c.a = 0.5f;
                 this.guiTexture.color = c;
                 fadeHold = true;
             }
         } else if (!(this.guiTexture.color.a <= 0) && fadeOut) {
-            alpha = (this.guiTexture.color.a - fadeRate);
             c = this.guiTexture.color;
-            c.a = alpha;
+            c.a -= fadeRate;
             this.guiTexture.color = c;
             if (!(this.guiTexture.color.a > 0)) {
                 fadeOut = false;
-                alpha = (0);
                 c = this.guiTexture.color;
-                c.a = alpha;
+                c.a = 0;
                 this.guiTexture.color = c;
                 currentLogo++;
                 // Past the last logo the index wraps to 0 but fadeIn stays false, so nothing more

@@ -8,7 +8,7 @@ public partial class fastestloader : UnityEngine.MonoBehaviour {
         // Waits one frame before enabling the camera and one more before loading, so a first frame
         // can render.
         yield return null;
-        ((UnityEngine.Behaviour)(this.gameObject.camera)).enabled = true;
+        this.gameObject.camera.enabled = true;
         yield return null;
         this.StartCoroutine("aaa");
     }

@@ -18,12 +18,12 @@ public partial class js_tipWindow : UnityEngine.MonoBehaviour {
     public virtual void Update() {
         UnityEngine.Debug.Log("Check Button");
         if (UnityEngine.Input.GetMouseButtonUp(0)) {
-            UnityEngine.GUILayer layer = (UnityEngine.Camera.main.GetComponent(typeof(UnityEngine.GUILayer)) as UnityEngine.GUILayer);
+            UnityEngine.GUILayer layer = UnityEngine.Camera.main.GetComponent(typeof(UnityEngine.GUILayer)) as UnityEngine.GUILayer;
             // Runs the GUI hit test three times; only a release over the element named
             // "gui_closeTip" destroys the window.
-            if ((bool)layer.HitTest(UnityEngine.Input.mousePosition)) {
-                UnityEngine.Debug.Log((layer.HitTest(UnityEngine.Input.mousePosition)).name);
-                string hitname = (layer.HitTest(UnityEngine.Input.mousePosition)).name;
+            if (layer.HitTest(UnityEngine.Input.mousePosition)) {
+                UnityEngine.Debug.Log(layer.HitTest(UnityEngine.Input.mousePosition).name);
+                string hitname = layer.HitTest(UnityEngine.Input.mousePosition).name;
                 if (hitname == "gui_closeTip") UnityEngine.Object.Destroy(this.gameObject);
             }
         }
