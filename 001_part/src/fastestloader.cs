@@ -10,9 +10,9 @@ public partial class fastestloader : UnityEngine.MonoBehaviour {
         yield return null;
         this.gameObject.camera.enabled = true;
         yield return null;
-        this.StartCoroutine("aaa");
+        this.StartCoroutine("LoadFirstScene");
     }
-    public virtual System.Collections.IEnumerator aaa() {
+    public virtual System.Collections.IEnumerator LoadFirstScene() {
         while (UnityEngine.Time.frameCount < 2) yield return null;
         UnityEngine.Application.LoadLevel(MyFirstScene);
     }
