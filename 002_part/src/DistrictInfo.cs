@@ -157,7 +157,6 @@ public class DistrictInfo : MonoBehaviour
 			return true;
 		
 		PrefManager pref = SceneManager.getSceneManager().prefManager;
-		StoreManager store = StoreManager.getInstance();
 		
 		// Sums the previous district's slots. With 10 slots, District 3 adds levels 10 to 19.
 		// levelBrainsCollected must hold at least (District-1)*slots entries.
@@ -175,7 +174,6 @@ public class DistrictInfo : MonoBehaviour
 	private int GetDistrictBrains()
 	{
 		PrefManager pref = SceneManager.getSceneManager().prefManager;
-		StoreManager store = StoreManager.getInstance();
 
 		int districtBrains = 0;
 		
@@ -292,8 +290,7 @@ public class DistrictInfo : MonoBehaviour
 		// always count as downloaded.
 		if (inAppPurchaseID != null)
 		{
-		    bool can_stream = Application.CanStreamedLevelBeLoaded(lastLevelName);
-			return(can_stream);
+			return Application.CanStreamedLevelBeLoaded(lastLevelName);
 		}
 		
 		return true;
@@ -363,7 +360,6 @@ public class DistrictInfo : MonoBehaviour
 			OnDistrictDownloadError();
 			yield break;
 		}
-        string downloadedName = levelAsset.name;
 		NETLOG( "Download complete for district "+District);
 		OnDistrictDownloadComplete();
 	}

@@ -19,14 +19,9 @@ public class MainMenuOptions : MonoBehaviour {
         soundIcon.spriteName = (PlayerPrefs.GetInt("SoundEnabled", 1) > 0) ? "Settings_SoundOn.png" : "Settings_SoundOff.png";
 
         // URLs stored in PlayerPrefs override the built-in ones, which only act as the fallback.
-        string s = PlayerPrefs.GetString("facebookURL", facebookURL);
-		facebookURL = s;
-		
-		s = PlayerPrefs.GetString("twitterURL", twitterURL);
-		twitterURL = s;
-
-		s = PlayerPrefs.GetString("youTubeURL", youTubeURL);
-		youTubeURL = s;
+        facebookURL = PlayerPrefs.GetString("facebookURL", facebookURL);
+		twitterURL = PlayerPrefs.GetString("twitterURL", twitterURL);
+		youTubeURL = PlayerPrefs.GetString("youTubeURL", youTubeURL);
     }
 
     void OptionsClicked()

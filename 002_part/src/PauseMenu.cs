@@ -413,8 +413,7 @@ public class PauseMenu : MonoBehaviour
         Show();
         scnMgr.ReportLostLevel();
         
-        string langKey;
-		langKey = "GAMEOVER_LOSE_" + UnityEngine.Random.Range(1, 11).ToString("00");
+        string langKey = "GAMEOVER_LOSE_" + UnityEngine.Random.Range(1, 11).ToString("00");
 
         headerText.text = Language.Get(langKey);
 

@@ -34,7 +34,7 @@ public class RotatableGUITexture : MonoBehaviour {
 		// A zero pixelSize means the texture's own pixel size is used.
 		if (pixelSize == Vector2.zero)
 		{
-			size = new Vector2(((Texture)texture).width, ((Texture)texture).height);
+			size = new Vector2(texture.width, texture.height);
 		}
 		else
 		{

@@ -650,7 +650,7 @@ public class StoreManager : MonoBehaviour {
 			}
 			else
 			{
-				float usdCost = (float)(newItem.cost) / 100.0f;
+				float usdCost = newItem.cost / 100.0f;
 				slot.cost.text = string.Format("${0:0.00}", usdCost);
 			}
 		}
