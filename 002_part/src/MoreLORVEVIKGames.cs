@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
-
 using System.Collections.Generic;
-using System.Collections;
 
 public class MoreLORVEVIKGames : MonoBehaviour
 {
@@ -38,9 +36,9 @@ public class MoreLORVEVIKGames : MonoBehaviour
     {
         if (gameInfoDisplay != null)
         {
-            foreach (GameInfoPanel go in gameInfoDisplay)
+            foreach (GameInfoPanel gip in gameInfoDisplay)
             {
-                go.gameObject.SetActiveRecursively(false);
+                gip.gameObject.SetActiveRecursively(false);
             }
         }
     }
@@ -93,7 +91,7 @@ public class MoreLORVEVIKGames : MonoBehaviour
                 
         int displayIndex = 0;
         
-        // Use the Hashtable in the use community library.
+        // Parse the list into a Hashtable with the MiniJSON community library.
         Hashtable ht = MiniJsonExtensions.hashtableFromJson(www.text);
         ArrayList availGames = ht["games"] as ArrayList;
         _games = new List<gameEntry>();

@@ -79,8 +79,8 @@ public class btnBasic : MonoBehaviour {
 
 						if(GameObject.Find("levelSummary") != null)
 						{
-						    levelSummary test = GameObject.Find("levelSummary").GetComponent<levelSummary>();
-						    test.closeSummary();
+						    levelSummary summary = GameObject.Find("levelSummary").GetComponent<levelSummary>();
+						    summary.closeSummary();
 						}
 						break;
 
@@ -88,7 +88,7 @@ public class btnBasic : MonoBehaviour {
 						
 						if(GameObject.Find("levelSummary") == null)
 						{
-						    zombieWatcher test2 = GameObject.Find("zombie_watcher").GetComponent<zombieWatcher>();
+						    zombieWatcher watcher = GameObject.Find("zombie_watcher").GetComponent<zombieWatcher>();
 
 
 						    GameObject pauseMenu = GameObject.Find("Pause");
