@@ -26,7 +26,7 @@ public class LevelSlotHelper : MonoBehaviour
 
     private void Reset()
     {
-        for (int loop = 0; loop < 3; loop++)
+        for (int loop = 0; loop < goBrains.Length; loop++)
         {
             goBrains[loop].SetActiveRecursively(false);
         }
@@ -61,8 +61,7 @@ public class LevelSlotHelper : MonoBehaviour
     }
     void OnClick()
     {
-        SceneManager comp = SceneManager.getSceneManager();
-        comp.HideAds();
+        SceneManager.getSceneManager().HideAds();
         // Ads are hidden first, and the load waits 0.25 s before LoadSpecificLevel is called with
         // 0.5.
         Invoke("DelayLoadLevel", 0.25f);
@@ -70,8 +69,7 @@ public class LevelSlotHelper : MonoBehaviour
 
     void DelayLoadLevel()
     {
-        SceneManager comp = SceneManager.getSceneManager();
-        comp.LoadSpecificLevel(targetScene, 0.5f);
+        SceneManager.getSceneManager().LoadSpecificLevel(targetScene, 0.5f);
     }
 
 }	

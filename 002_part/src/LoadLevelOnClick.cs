@@ -12,8 +12,7 @@ public class LoadLevelOnClick : MonoBehaviour
     /// </summary>
     public void OnClick()
     {
-        SceneManager comp = SceneManager.getSceneManager();
-        comp.LoadSpecificLevel(targetScene, 0.25f);
+        SceneManager.getSceneManager().LoadSpecificLevel(targetScene, 0.25f);
         
     }
 }

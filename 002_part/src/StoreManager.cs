@@ -588,7 +588,7 @@ public class StoreManager : MonoBehaviour {
 						SetupSlot(slot, newItem);
 						powerupSlotsHeader.SetActiveRecursively(true);
 
-						if (newItem.purchaseID == "invincible1")
+						if (newItem.purchaseID == InventoryManager.invulnerableID)
 						{
 							int shieldsCount = StoreManager.CheckPlayerOwnsCount(InventoryManager.invulnerableID, _sceneManager.prefManager);
 							if (shieldsCount > 0)
