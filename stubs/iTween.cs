@@ -32,7 +32,7 @@ public class iTween : MonoBehaviour
 		iTween running = target.GetComponent<iTween>();
 		// A flash over a running flash returns to the same colour as the first.
 		Color own = (running != null && running.isColor && !running.done) ? running.colorTo : gt.color;
-		iTween t = Get(target, true);
+		iTween t = Get(target);
 		t.colorFrom = color;
 		t.colorTo = own;
 		t.time = time;
@@ -40,11 +40,11 @@ public class iTween : MonoBehaviour
 	}
 
 	// A new colour tween replaces the running one.
-	static iTween Get(GameObject target, bool isColor)
+	static iTween Get(GameObject target)
 	{
 		iTween t = target.GetComponent<iTween>();
-		if (t == null || t.done || t.isColor != isColor) t = target.AddComponent<iTween>();
-		t.isColor = isColor;
+		if (t == null || t.done || !t.isColor) t = target.AddComponent<iTween>();
+		t.isColor = true;
 		t.elapsed = 0f;
 		return t;
 	}
